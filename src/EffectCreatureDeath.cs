@@ -1,0 +1,38 @@
+using UnityEngine;
+using DG.Tweening;
+
+namespace SolveTec
+{
+    public class EffectCreatureDeath : Effect
+    {
+        public ParticleSystem clouds;
+        public ParticleSystem root;
+
+        public void StartEffect(CreatureLife creature, Transform target)
+        {
+            // Uses the creature's position; the target argument is not read.
+            GameObject effectInstance = GetPool().GetPooledObject();
+
+            effectInstance.transform.position = creature.cTransform.position;
+
+            EffectCreatureDeath effectScript = effectInstance.GetComponent<EffectCreatureDeath>();
+
+            var mainModule = effectScript.clouds.main;
+            var shapeModule = effectScript.clouds.shape;
+            var colorBelModule = effectScript.clouds.colorOverLifetime;
+
+            // More score gives more cloud particles: a creature worth 5 shows at most 5.
+            mainModule.maxParticles = creature.scorePoints;
+            shapeModule.radius = creature.effectSize;
+            colorBelModule.color = creature.baseGradient;
+
+            var colorBelModule2 = effectScript.root.colorOverLifetime;
+
+            colorBelModule2.color = creature.baseGradient;
+
+            // Module changes happen before activation so the effect plays with these settings.
+            effectInstance.SetActive(true);
+            effectScript.root.Play();
+        }
+    }
+}

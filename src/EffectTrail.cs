@@ -1,0 +1,20 @@
+using UnityEngine;
+
+namespace SolveTec
+{
+    public class EffectTrail : Effect
+    {
+        /// <summary>
+        /// Takes the pooled object's EffectTrail and sets its duration before activating it.
+        /// </summary>
+        public void StartEffect(Transform parent, float duration)
+        {
+            var effect = GetPool(parent).GetPooledObject();
+            var effectObj = effect.GetComponent<EffectTrail>();
+            effectObj.displayDuration = duration;
+            // The trail is placed at the parent's origin.
+            effect.transform.localPosition = new Vector3(0, 0);
+            effect.SetActive(true);
+        }
+    }
+}
