@@ -8,7 +8,7 @@ namespace SolveTec
         public ParticleSystem clouds;
         public ParticleSystem root;
 
-        public void StartEffect(CreatureLife creature, Transform target)
+        public void StartEffect(CreatureLife creature, Transform target = null)
         {
             // Uses the creature's position; the target argument is not read.
             GameObject effectInstance = GetPool().GetPooledObject();

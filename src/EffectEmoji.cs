@@ -31,7 +31,7 @@ namespace SolveTec
             }
         }
 
-        public virtual void StartEffect(GameObject linkedObject, float duration)
+        public virtual void StartEffect(GameObject linkedObject, float duration = 1)
         {
             var pooledEffect = GetPool().GetPooledObject();
 

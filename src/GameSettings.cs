@@ -1,6 +1,4 @@
 using UnityEngine;
-using AppodealAds.Unity.Api;
-using AppodealAds.Unity.Common;
 using UnityEngine.SceneManagement;
 using UnityEngine.Monetization;
 
@@ -399,6 +397,7 @@ namespace SolveTec
 
             //Save states (loads defaults if these entries do not exist i.e. first timer)
             LastPlayedLevel = PlayerPrefs.GetString("LAST_PLAYED", "Cave Entrance");
+            LastCompletedLevel = PlayerPrefs.GetString("LAST_COMPLETED_PLAYED", string.Empty);
             SFXSetting = PlayerPrefs.GetInt("SETTING_SFX", 1); //1 is true, 0 is false
             MusicSetting = PlayerPrefs.GetInt("SETTING_MUSIC", 1);
             AdFree = PlayerPrefs.GetInt("AD_FREE", 0);
@@ -411,6 +410,7 @@ namespace SolveTec
             ShareCount = PlayerPrefs.GetInt("SHARE_COUNT", 0);
             ShowRateDialogCount = PlayerPrefs.GetInt("SHOW_RATE_DIALOG", 0);
             HasRated = PlayerPrefs.GetInt("HAS_RATED", 0);
+            SecondaryAbility = PlayerPrefs.GetString("SECONDARY_ABILITY", string.Empty);
             
             //Abilities
             Dash = PlayerPrefs.GetInt("DASH", 0); //access these abilties by player prefs later on

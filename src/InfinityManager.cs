@@ -74,6 +74,7 @@ namespace SolveTec
             // Lerp clamps t to 0..1, so idx 0 gives the top point and any idx of 1 or more gives
             // the bottom point.
             Vector3 spawnPos = Vector2.Lerp(top.lastPoint, bottom.lastPoint, idx);
+            activeLevel.spawnEvents[idx].Spawn(spawnPos, Quaternion.Euler(0, 0, rotZ));
         }
     }
 }

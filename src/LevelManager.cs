@@ -70,6 +70,8 @@ namespace SolveTec
 
         private void Start()
         {
+            // Subscribed after every OnEnable of the scene, so QuestTime's own handler runs first.
+            Goal.OnGoalCompleted += OnGoalCompleted;
             if(!isInfinityLevel)
                 StartCoroutine(LevelTimer());
         }
@@ -90,6 +92,7 @@ namespace SolveTec
         {
             SceneManager.sceneLoaded -= OnSceneLoaded;
             Quest.OnQuestCompleted -= OnQuestCompleted;
+            Goal.OnGoalCompleted -= OnGoalCompleted;
             if (!isInfinityLevel)
                 GameManager.OnStateChanged -= OnStateChanged;
         }        
@@ -256,6 +259,12 @@ namespace SolveTec
             }
         }
 
+        public void OnGoalCompleted(Player player)
+        {
+            GameManager.State = GameState.LevelCompleted;
+            CompleteLevel(player.GetScore() + GetAllStarPoints(), Time.timeSinceLevelLoad, GetNumberOfStarsCompleted(), player.GetSize());
+        }
+
         public void CompleteLevel(int totalScore, float timeCompleted, int stars, float size)
         {            
             if (levelProgress != null)
@@ -303,10 +312,10 @@ namespace SolveTec
             // Achievement checks run only once a stored record exists for every level in the map.
             if (LocalRepository.Instance.GetAll<LevelProgress>().Count() >= LevelsMap.levelKeyMap.Count)
             {
-                Singleton<AchievementManager>.Instance.richestFin.UpdateAchievement(PlayerStats.GetTotalScore());
+                Singleton<AchievementManager>.Instance.richestFin.UpdateAchievement(PlayerStats.GetTotalScore(), false);
                 if (Singleton<AchievementManager>.Instance.justInTime.untilComplete <= (int)PlayerStats.GetTotalTime())
                 {
-                    Singleton<AchievementManager>.Instance.justInTime.UpdateAchievement((int)PlayerStats.GetTotalTime());
+                    Singleton<AchievementManager>.Instance.justInTime.UpdateAchievement((int)PlayerStats.GetTotalTime(), false);
                 }
             }
             // Assumes the current level key is in levelKeyMap; a missing key throws before the
@@ -320,7 +329,7 @@ namespace SolveTec
             // Counts completions for the rate dialog, and is saved immediately by the property
             // setter.
             Singleton<GameSettings>.Instance.ShowRateDialogCount++;
-            Singleton<AchievementManager>.Instance.allthestarfish.UpdateAchievement(PlayerStats.GetTotalStars());
+            Singleton<AchievementManager>.Instance.allthestarfish.UpdateAchievement(PlayerStats.GetTotalStars(), false);
         }
 
         public void BonusUpdate(int totalScore)

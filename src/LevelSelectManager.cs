@@ -45,7 +45,7 @@ public class LevelSelectManager : MonoBehaviour
         Debug.Log(string.Format("Level {0} reached.", e.MapLevel.level.levelKey));
     }
 
-    private void OnSelectButtonClick()
+    public void OnSelectButtonClick()
     {
         Debug.Log(selectedLevelKey);
         var selectedLevel = LevelsMap.Instance.GetLevel(selectedLevelKey);
@@ -60,7 +60,7 @@ public class LevelSelectManager : MonoBehaviour
         }
     }
 
-    private void OnBackButtonClick()
+    public void OnBackButtonClick()
     {
         SceneManager.LoadScene("Main Menu");
     }

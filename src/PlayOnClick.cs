@@ -1,6 +1,6 @@
 namespace SolveTec
 {
-    using Assets.Plugins.SmartLevelsMap.Scripts.LevelsMap;
+    using static Assets.Plugins.SmartLevelsMap.Scripts.LevelsMap;
     using Com.LuisPedroFonseca.ProCamera2D;
     using DG.Tweening;
     using DoozyUI;

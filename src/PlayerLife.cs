@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Com.LuisPedroFonseca.ProCamera2D;
-using Com.LuisPedroFonseca.ProCamera2D.TopDownShooter;
 
 namespace SolveTec
 {

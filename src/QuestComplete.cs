@@ -14,8 +14,12 @@ namespace SolveTec
         // Start is called before the first frame update
         void Start()
         {
-            // The handler is never removed, so it stays subscribed after this object is destroyed.
             Quest.OnQuestCompleted += QuestCompleteEffect;
+        }
+
+        void OnDestroy()
+        {
+            Quest.OnQuestCompleted -= QuestCompleteEffect;
         }
 
         /// <summary>

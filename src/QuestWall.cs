@@ -48,6 +48,11 @@ namespace SolveTec
             }
         }
 
+        void OnDestroy()
+        {
+            GameManager.OnStateChanged -= OnStateChanged;
+        }
+
         private void OnCollisionEnter2D(Collision2D collision)
         {
             // Opens only after unlocking, and only on the first player contact.

@@ -1,0 +1,7 @@
+using UnityEngine.Events;
+
+namespace SolveTec
+{
+    [System.Serializable]
+    public class AbilityActivatedEvent : UnityEvent<AbilityCooldown> { }
+}

@@ -1,0 +1,7 @@
+namespace SolveTec
+{
+    public enum CollectableType
+    {
+        Fragment
+    }
+}

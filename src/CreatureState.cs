@@ -1,0 +1,10 @@
+namespace SolveTec
+{
+    public enum CreatureState
+    {
+        Idle,
+        Seeking,
+        Fleeing,
+        Disabled
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine.Events;
+
+namespace SolveTec
+{
+    [System.Serializable]
+    public class DestructEvent : UnityEvent<Destructible>
+    {
+    }
+}

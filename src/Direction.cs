@@ -1,0 +1,10 @@
+namespace SolveTec
+{
+    public enum Direction
+    {
+        Up,
+        Down,
+        Right,
+        Left
+    }
+}

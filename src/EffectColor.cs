@@ -1,0 +1,10 @@
+namespace SolveTec
+{
+    public enum EffectColor
+    {
+        White,
+        Green,
+        Yellow,
+        Red
+    }
+}

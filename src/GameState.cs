@@ -1,0 +1,10 @@
+namespace SolveTec
+{
+    public enum GameState
+    {
+        Active,
+        Paused,
+        GameOver,
+        LevelCompleted
+    }
+}

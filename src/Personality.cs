@@ -1,0 +1,10 @@
+namespace SolveTec
+{
+    public enum Personality
+    {
+        Player,
+        Hostile,
+        Neutral,
+        Freindly
+    }
+}

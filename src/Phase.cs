@@ -1,0 +1,9 @@
+namespace SolveTec
+{
+    public enum Phase
+    {
+        First,
+        Second,
+        Third
+    }
+}

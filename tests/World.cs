@@ -1,0 +1,22 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SolveTec.Tests
+{
+    /// <summary>
+    /// Base of every test: a fresh world (objects, time, input, saved data in a new folder).
+    /// </summary>
+    public abstract class World
+    {
+        protected World()
+        {
+            EngineHost.Reset();
+            EngineHost.LogEnabled = false;
+            EngineHost.DataPath = Directory.CreateTempSubdirectory("game-test-").FullName;
+        }
+    }
+}
