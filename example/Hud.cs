@@ -47,35 +47,17 @@ namespace Example
                 Program.Say("time left " + left);
         }
 
-        void OnLevelTimeChanged(float time)
-        {
-            Program.Say("level time now " + time + " s");
-        }
+        void OnLevelTimeChanged(float time) => Program.Say("level time now " + time + " s");
 
-        void OnScoreChanged(Player player)
-        {
-            Program.Say("score " + player.GetScore() + (player.comboPoints > 0 ? " (combo +" + player.comboPoints + ")" : ""));
-        }
+        void OnScoreChanged(Player player) => Program.Say("score " + player.GetScore() + (player.comboPoints > 0 ? " (combo +" + player.comboPoints + ")" : ""));
 
-        void OnSizeChanged(float addedSize, Player player)
-        {
-            Program.Say("size " + player.GetSize().ToString("0.00") + " (+" + addedSize + "%)");
-        }
+        void OnSizeChanged(float addedSize, Player player) => Program.Say("size " + player.GetSize().ToString("0.00") + " (+" + addedSize + "%)");
 
-        void OnSizeLevelChanged(Player player)
-        {
-            Program.Say("size level " + player.GetSizeLevel());
-        }
+        void OnSizeLevelChanged(Player player) => Program.Say("size level " + player.GetSizeLevel());
 
-        void OnPlayerLifeChanged(float life)
-        {
-            Program.Say("life " + life);
-        }
+        void OnPlayerLifeChanged(float life) => Program.Say("life " + life);
 
-        void OnPlayerDeath(Player player)
-        {
-            Program.Say("the player is eaten");
-        }
+        void OnPlayerDeath(Player player) => Program.Say("the player dies");
 
         // The time quest moves every second; it is shown by status and on completion only.
         void OnQuestProgressed(Quest quest)
@@ -84,19 +66,10 @@ namespace Example
                 Program.Say("quest " + quest.questNumber + " \"" + quest.questName + "\": " + quest.QuestObjective());
         }
 
-        void OnQuestCompleted(Quest quest)
-        {
-            Program.Say("quest " + quest.questNumber + " \"" + quest.questName + "\" completed");
-        }
+        void OnQuestCompleted(Quest quest) => Program.Say("quest " + quest.questNumber + " \"" + quest.questName + "\" completed");
 
-        void OnCollected(Collectable collectable, Vector3 position)
-        {
-            Program.Say("collected " + collectable.name);
-        }
+        void OnCollected(Collectable collectable, Vector3 position) => Program.Say("collected " + collectable.name);
 
-        void OnGoalCompleted(Player player)
-        {
-            Program.Say("goal reached");
-        }
+        void OnGoalCompleted(Player player) => Program.Say("goal reached");
     }
 }

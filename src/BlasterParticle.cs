@@ -10,7 +10,6 @@ namespace SolveTec
     {
         public ParticleSystem ps;
         public float reach = 4f;
-        public LayerMask targetLayers;
 
         public void Fire()
         {
@@ -18,7 +17,7 @@ namespace SolveTec
 
             // A circle spanning from the blaster to its reach.
             Vector3 centre = cTransform.position + cTransform.right * (reach / 2);
-            foreach (Collider2D hit in Physics2D.OverlapCircleAll(centre, reach / 2, targetLayers))
+            foreach (Collider2D hit in Physics2D.OverlapCircleAll(centre, reach / 2))
             {
                 Destructible destructible = hit.gameObject.GetComponent<Destructible>();
                 if (destructible != null && hit.gameObject.GetComponentInParent<Player>() == null)

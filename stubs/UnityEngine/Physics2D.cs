@@ -29,7 +29,7 @@ namespace UnityEngine
                     return _mass;
                 float m = 0;
                 foreach (var c in transform.GetComponentsInChildren<Collider2D>())
-                    if (c.attachedRigidbody == this)
+                    if (c.attachedRigidbody == this && c.enabled)
                         m += c.WorldShape().Area * c.density;
                 return m;
             }
