@@ -17,6 +17,10 @@ namespace SolveTec.Tests
             EngineHost.Reset();
             EngineHost.LogEnabled = false;
             EngineHost.DataPath = Directory.CreateTempSubdirectory("game-test-").FullName;
+            // The game's own statics outlive a world: the map lock and the cached upgrades.
+            ButtonController.mapIsLocked = false;
+            if (PlayerStats.PassiveStatList.Count > 0)
+                PlayerStats.RemoveAllPassiveStat();
         }
     }
 }
