@@ -123,11 +123,11 @@ namespace SolveTec.Tests
             LocalRepository.Instance.Insert(new Character { key = "RAY", name = "Ray", active = true, unlocked = true });
             var manager = Build<CharacterManager>("CharacterManager");
             manager.playerCharacters = new List<PlayerCharacter> { fin, ray };
-            var detail = Fill(Build<CharacterDetailGUI>("Detail"));
+            var detail = Example.Scenes.Parts(Build<CharacterDetailGUI>("Detail"));
             detail.playerCharacters = manager.playerCharacters;
-            detail.primaryAbility = Fill(Child<AbilityRowGUI>(detail, "Primary"));
-            detail.secondaryAbility = Fill(Child<AbilityRowGUI>(detail, "Secondary"));
-            var cell = Fill(Build<CharacterCellGUI>("Cell"));
+            detail.primaryAbility = Example.Scenes.Parts(Child<AbilityRowGUI>(detail, "Primary"));
+            detail.secondaryAbility = Example.Scenes.Parts(Child<AbilityRowGUI>(detail, "Secondary"));
+            var cell = Example.Scenes.Parts(Build<CharacterCellGUI>("Cell"));
             cell.playerCharacter = fin;
             cell.detailGUI = detail;
             var spawn = Build<PlayerSpawnPoint>("SpawnPoint");
@@ -325,7 +325,7 @@ namespace SolveTec.Tests
         public void PassiveRow_AbilityRowUnlocksWithTheSkill()
         {
             Home(Progress(Example.Scenes.Level1, 1000, 0, 0));
-            var row = Fill(Build<PassiveRowGUI>("BlasterRow"));
+            var row = Example.Scenes.Parts(Build<PassiveRowGUI>("BlasterRow"));
             row.statType = "BLASTER";
             row.isAbility = true;
             row.abilityLevel1 = Ability<BlasterAbility>("BLASTER", "Blast 1");
@@ -398,7 +398,7 @@ namespace SolveTec.Tests
             camera.AddComponent<Camera>();
             new GameObject("Fps").AddComponent<FPSDisplay>();
             var target = new GameObject("Target");
-            var track = Fill(Build<CanvasTrack>("Marker"));
+            var track = Example.Scenes.Parts(Build<CanvasTrack>("Marker"));
             track.linkedObject = target;
             var bubble = Build<BubbleExpression>("Bubble");
             int popups = 0;
@@ -472,25 +472,6 @@ namespace SolveTec.Tests
         {
             foreach (var c in components)
                 c.gameObject.SetActive(true);
-        }
-
-        /// <summary>Every empty UI field (text, image, button, transform, object) gets a child, as a prefab holds them.</summary>
-        static T Fill<T>(T component) where T : Component
-        {
-            foreach (var field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-            {
-                var type = field.FieldType;
-                if (field.GetValue(component) != null)
-                    continue;
-                if (type == typeof(GameObject))
-                    field.SetValue(component, Child<RectTransform>(component, field.Name).gameObject);
-                else if (typeof(Graphic).IsAssignableFrom(type) || typeof(Selectable).IsAssignableFrom(type) || typeof(Transform).IsAssignableFrom(type))
-                {
-                    var rect = Child<RectTransform>(component, field.Name);
-                    field.SetValue(component, type == typeof(RectTransform) || type == typeof(Transform) ? rect : rect.gameObject.AddComponent(type));
-                }
-            }
-            return component;
         }
 
         static T Ability<T>(string skill, string detail) where T : Ability
