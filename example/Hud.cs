@@ -4,14 +4,16 @@ using UnityEngine;
 namespace Example
 {
     /// <summary>
-    /// The level's HUD, printed: the timer's ticks, score, size, life, pickups and quest progress as
-    /// the game reports them. Its tick listener is what keeps LevelManager's timer checking.
+    /// The level's HUD, printed: the timer display's text, score, size, life, pickups and quest
+    /// progress as the game reports them.
     /// </summary>
     public class Hud : MonoBehaviour
     {
+        public TimerDisplay timer;
+        string timeShown;
+
         void OnEnable()
         {
-            LevelManager.OnTimerTick += OnTimerTick;
             LevelManager.OnLevelTimeChanged += OnLevelTimeChanged;
             Player.OnScoreChanged += OnScoreChanged;
             Player.OnSizeChanged += OnSizeChanged;
@@ -26,7 +28,6 @@ namespace Example
 
         void OnDisable()
         {
-            LevelManager.OnTimerTick -= OnTimerTick;
             LevelManager.OnLevelTimeChanged -= OnLevelTimeChanged;
             Player.OnScoreChanged -= OnScoreChanged;
             Player.OnSizeChanged -= OnSizeChanged;
@@ -39,12 +40,13 @@ namespace Example
             Goal.OnGoalCompleted -= OnGoalCompleted;
         }
 
-        // Every tenth second and the last ten, to keep the transcript short.
-        void OnTimerTick(float time)
+        // The timer display's text every tenth second and the last ten, to keep the transcript short.
+        void Update()
         {
-            float left = LevelManager.Instance.GetTimeLeft();
-            if (left % 10 == 0 || left <= 10)
-                Program.Say("time left " + left);
+            string text = timer.timerText.text;
+            if (text != timeShown && (text.EndsWith("0") || text.StartsWith("00:0")))
+                Program.Say("timer " + text);
+            timeShown = text;
         }
 
         void OnLevelTimeChanged(float time) => Program.Say("level time now " + time + " s");

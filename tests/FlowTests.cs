@@ -273,19 +273,12 @@ namespace SolveTec.Tests
         [Fact]
         public void Job12_TimeLimit()
         {
+            // The level's own timer display is what listens to the ticks.
             var level = Play();
-            int ticks = 0;
-            LevelManager.TimerTick onTick = t => ticks++;
-            LevelManager.OnTimerTick += onTick;
-            try
-            {
-                EngineHost.Advance(3);
-            }
-            finally
-            {
-                LevelManager.OnTimerTick -= onTick;
-            }
-            Assert.InRange(ticks, 3, 4);
+            var timer = Find<TimerDisplay>().timerText;
+            Assert.Equal("02:00", timer.text);
+            EngineHost.Advance(3);
+            Assert.Equal("01:57", timer.text);
 
             float left = level.GetTimeLeft();
             level.AddTime(10);
@@ -298,6 +291,7 @@ namespace SolveTec.Tests
             Assert.Equal(GameState.GameOver, GameManager.State);
             Assert.Equal(0f, Time.timeScale);
             Assert.True(Logged("TIMEUP"));
+            Assert.Equal("00:00", timer.text);
         }
 
         [Fact]
