@@ -43,6 +43,14 @@ namespace SolveTec
                 player.AddScore(scorePoints);
 
             base.Destroyed(attack);
+
+            // A pooled creature goes back to its pool whole; any other creature is gone, and its
+            // spawn point then removes itself.
+            CreatureAI ai = GetComponent<CreatureAI>();
+            if (ai != null && ai.hasSpawnPoint)
+                Destroy(gameObject);
+            else
+                Life = MaxLife;
         }
     }
 }

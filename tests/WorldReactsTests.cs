@@ -36,12 +36,20 @@ namespace SolveTec.Tests
             Assert.True(fish.gameObject.activeSelf && pushed.magnitude > 0);
             point.SpawnAI();
             Assert.Equal(pushed, fish.cRigidBody2D.velocity);
+            // Once eaten it is gone, and its spawn point removes itself when next seen.
+            fish.GetComponent<CreatureLife>().TakeDamage(Hit(player, 5));
+            EngineHost.Frame();
+            Assert.True(fish == null);
+            point.SpawnAI();
+            EngineHost.Frame();
+            Assert.True(point == null);
 
             // A spawner keeps at most maxCreatures alive, until stopped.
             var minnow = EngineHost.CreatePrefab("Minnow");
             minnow.AddComponent<Rigidbody2D>().gravityScale = 0;
             minnow.AddComponent<CircleCollider2D>();
             minnow.AddComponent<CreatureAI>();
+            BossLife(minnow, 2);
             var spawn = ScriptableObject.CreateInstance<SpawnCreature>();
             spawn.objectToSpawn = minnow;
             spawn.spawnForce = new MinMaxRange { rangeStart = 1, rangeEnd = 1 };
@@ -54,6 +62,13 @@ namespace SolveTec.Tests
             EngineHost.Advance(3.5f);
             var minnows = Live<CreatureAI>().Where(ai => ai.name.StartsWith("Minnow")).ToList();
             Assert.Equal(2, minnows.Count);
+            // An eaten minnow goes back to its pool and is launched again whole.
+            var eaten = minnows[0].GetComponent<CreatureLife>();
+            eaten.TakeDamage(Hit(player, 2));
+            Assert.False(eaten.gameObject.activeSelf);
+            EngineHost.Advance(1);
+            Assert.True(eaten.gameObject.activeSelf);
+            Assert.Equal(2, eaten.Life);
             spawner.StopSpawning();
             minnows[0].gameObject.SetActive(false);
             EngineHost.Advance(2);
