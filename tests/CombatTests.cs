@@ -163,6 +163,21 @@ namespace SolveTec.Tests
             EngineHost.Advance(3.5f);
             Assert.All(new[] { fish, turtle, shark }, ai => Assert.Equal(CreatureState.Idle, ai.GetState()));
 
+            // The whale chases the lighter player (unhurt here) and pulls it in; when its time is
+            // spent it goes back to idle.
+            var whale = AI("Whale");
+            player.playerLife.isDamageable = false;
+            Place("Whale", 64, 25, 180);
+            EngineHost.Advance(1);
+            Assert.Equal(CreatureState.Seeking, whale.GetState());
+            float pulled = 0;
+            for (int i = 0; i < 120; i++, EngineHost.Frame())
+                pulled = Mathf.Max(pulled, player.cRigidBody2D.velocity.x);
+            Assert.True(pulled > 0);
+            player.transform.position = new Vector3(20, 25, 0);
+            EngineHost.Advance(5);
+            Assert.Equal(CreatureState.Idle, whale.GetState());
+
             // Facing a wall for longer than stuckDuration, it turns about.
             Place("SmallFish2", 1.5f, 10, 180);
             stuck.stuckTime = 2.5f;
