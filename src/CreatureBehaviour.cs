@@ -21,7 +21,7 @@ namespace SolveTec
         /// <summary>
         /// Chance out of 100 per call that an erratic turn replaces the normal action.
         /// </summary>
-        [UnityEngine.Range(0, 100)]
+        [Range(0, 100)]
         public float erraticValue;
 
         [MinMaxRange(0, 10)]

@@ -4,14 +4,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace Com.LuisPedroFonseca.ProCamera2D.TopDownShooter
-{
-    // The game names this namespace and uses nothing from it.
-    internal static class NamespaceMarker
-    {
-    }
-}
-
 namespace Com.LuisPedroFonseca.ProCamera2D
 {
     public class CameraTarget
