@@ -7,17 +7,14 @@ namespace ControlFreak2
 {
     public static class CF2Input
     {
-        static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
         static readonly Dictionary<KeyCode, int> keysPressed = new Dictionary<KeyCode, int>();
-        static readonly HashSet<int> mouseHeld = new HashSet<int>();
-        static readonly Dictionary<string, float> axesHeld = new Dictionary<string, float>();
         static readonly Dictionary<string, int> axesPressed = new Dictionary<string, int>();
         internal static readonly List<TouchJoystick> sticksHeld = new List<TouchJoystick>();
 
         /// <summary>Set by the host.</summary>
         public static Vector3 mousePosition { get; set; }
 
-        public static InputRig.Touch[] touches { get; private set; } = new InputRig.Touch[0];
+        public static InputRig.Touch[] touches { get; } = new InputRig.Touch[0];
 
         public static int touchCount
         {
@@ -33,54 +30,30 @@ namespace ControlFreak2
 
         public static bool GetKey(KeyCode key)
         {
-            return keysHeld.Contains(key) || Pressed(keysPressed, key);
+            return Pressed(keysPressed, key);
         }
 
         /// <summary>A held joystick counts as a touch on the screen, so as mouse button 0.</summary>
         public static bool GetMouseButton(int button)
         {
-            return mouseHeld.Contains(button) || (button == 0 && sticksHeld.Exists(j => j != null));
+            return button == 0 && sticksHeld.Exists(j => j != null);
         }
 
         public static float GetAxisRaw(string axisName)
         {
-            float value;
             if (axisName == null)
                 return 0f;
             if (Pressed(axesPressed, axisName))
                 return 1f;
-            return axesHeld.TryGetValue(axisName, out value) ? value : 0f;
+            return 0f;
         }
 
         // Host side
-
-        /// <summary>Holds the key down (held = true) until released (held = false).</summary>
-        public static void SetKey(KeyCode key, bool held)
-        {
-            if (held)
-                keysHeld.Add(key);
-            else
-                keysHeld.Remove(key);
-        }
 
         /// <summary>The key reads down for the next frame only.</summary>
         public static void SetKeyDown(KeyCode key)
         {
             keysPressed[key] = Time.frameCount;
-        }
-
-        public static void SetMouseButton(int button, bool held)
-        {
-            if (held)
-                mouseHeld.Add(button);
-            else
-                mouseHeld.Remove(button);
-        }
-
-        /// <summary>Holds the axis at value (0 lets it go).</summary>
-        public static void SetAxisRaw(string axisName, float value)
-        {
-            axesHeld[axisName] = value;
         }
 
         /// <summary>The axis reads 1 for the next frame only.</summary>
@@ -89,22 +62,12 @@ namespace ControlFreak2
             axesPressed[axisName] = Time.frameCount;
         }
 
-        /// <summary>The fingers on the screen now (none lets go).</summary>
-        public static void SetTouches(params Vector2[] positions)
-        {
-            touches = System.Array.ConvertAll(positions, p => new InputRig.Touch { position = p });
-        }
-
         internal static void ResetStatics()
         {
-            keysHeld.Clear();
             keysPressed.Clear();
-            mouseHeld.Clear();
-            axesHeld.Clear();
             axesPressed.Clear();
             sticksHeld.Clear();
             mousePosition = Vector3.zero;
-            touches = new InputRig.Touch[0];
         }
     }
 

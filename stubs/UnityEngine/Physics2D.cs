@@ -99,13 +99,10 @@ namespace UnityEngine
         public Collider2D collider;
         public Collider2D otherCollider;
         public Rigidbody2D rigidbody;
-        public Vector2 relativeVelocity;
         public ContactPoint2D[] contacts = new ContactPoint2D[0];
 
         public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; } }
         public Transform transform { get { return gameObject.transform; } }
-        public int contactCount { get { return contacts.Length; } }
-        public ContactPoint2D GetContact(int index) { return contacts[index]; }
     }
 
     public struct RaycastHit2D
@@ -140,20 +137,6 @@ namespace UnityEngine
                 if (pair.Value == layerName)
                     return pair.Key;
             return -1;
-        }
-
-        public static string LayerToName(int layer) { return names.TryGetValue(layer, out var n) ? n : ""; }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (var n in layerNames)
-            {
-                int layer = NameToLayer(n);
-                if (layer >= 0)
-                    mask |= 1 << layer;
-            }
-            return mask;
         }
     }
 
@@ -422,10 +405,7 @@ namespace UnityEngine
 
         private static Collision2D MakeCollision(Collider2D other, Rigidbody2D otherBody, Collider2D self, Rigidbody2D selfBody, Vector2? point)
         {
-            var v = otherBody != null ? otherBody.velocity : new Vector2(0, 0);
-            if (selfBody != null)
-                v -= selfBody.velocity;
-            var c = new Collision2D { collider = other, otherCollider = self, rigidbody = otherBody, relativeVelocity = v };
+            var c = new Collision2D { collider = other, otherCollider = self, rigidbody = otherBody };
             if (point.HasValue)
                 c.contacts = new[] { new ContactPoint2D { point = point.Value, collider = other, otherCollider = self } };
             return c;

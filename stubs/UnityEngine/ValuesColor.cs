@@ -56,77 +56,8 @@ namespace UnityEngine
         public override string ToString() => string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a);
     }
 
-    public struct GradientColorKey
-    {
-        public Color color;
-        public float time;
-
-        public GradientColorKey(Color col, float time) { color = col; this.time = time; }
-    }
-
-    public struct GradientAlphaKey
-    {
-        public float alpha;
-        public float time;
-
-        public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
-    }
-
-    /// <summary>
-    /// Colour and alpha keys over time 0..1, blended linearly; white and opaque until keys are set.
-    /// </summary>
     public class Gradient
     {
-        GradientColorKey[] colors = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
-        GradientAlphaKey[] alphas = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
-
-        public GradientColorKey[] colorKeys
-        {
-            get => (GradientColorKey[])colors.Clone();
-            set => colors = Sorted(value, k => k.time);
-        }
-
-        public GradientAlphaKey[] alphaKeys
-        {
-            get => (GradientAlphaKey[])alphas.Clone();
-            set => alphas = Sorted(value, k => k.time);
-        }
-
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
-        }
-
-        public Color Evaluate(float time)
-        {
-            Color c = Blend(colors, time, k => k.time, k => k.color, Color.LerpUnclamped);
-            c.a = Blend(alphas, time, k => k.time, k => k.alpha, Mathf.LerpUnclamped);
-            return c;
-        }
-
-        static T[] Sorted<T>(T[] keys, Func<T, float> time)
-        {
-            var copy = (T[])keys.Clone();
-            Array.Sort(copy, (p, q) => time(p).CompareTo(time(q)));
-            return copy;
-        }
-
-        static V Blend<K, V>(K[] keys, float t, Func<K, float> time, Func<K, V> value, Func<V, V, float, V> lerp)
-        {
-            if (t <= time(keys[0]))
-                return value(keys[0]);
-            for (int i = 1; i < keys.Length; i++)
-            {
-                float t1 = time(keys[i]);
-                if (t <= t1)
-                {
-                    float t0 = time(keys[i - 1]);
-                    return lerp(value(keys[i - 1]), value(keys[i]), t1 > t0 ? (t - t0) / (t1 - t0) : 1f);
-                }
-            }
-            return value(keys[keys.Length - 1]);
-        }
     }
 
     public struct Rect
