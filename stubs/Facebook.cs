@@ -1,5 +1,5 @@
-// Stand-in for the Facebook SDK (Facebook.Unity): FB.Init initialises at once and calls back; app
-// activations and logged app events are recorded for the host to read.
+// Stand-in for the Facebook SDK (Facebook.Unity): FB.Init initialises at once and calls back; logged app
+// events are recorded for the host to read.
 using System;
 using System.Collections.Generic;
 
@@ -12,8 +12,6 @@ namespace Facebook.Unity
     public static class FB
     {
         public static bool IsInitialized { get; private set; }
-
-        public static int ActivateAppCount { get; private set; }
 
         /// <summary>Every LogAppEvent in order (parameters copied at the call).</summary>
         public static readonly List<(string name, float? valueToSum, Dictionary<string, object> parameters)> LoggedEvents
@@ -28,7 +26,6 @@ namespace Facebook.Unity
         public static void ActivateApp()
         {
             CheckInitialized();
-            ActivateAppCount++;
         }
 
         public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
@@ -47,7 +44,6 @@ namespace Facebook.Unity
         internal static void ResetStatics()
         {
             IsInitialized = false;
-            ActivateAppCount = 0;
             LoggedEvents.Clear();
         }
     }

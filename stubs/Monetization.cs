@@ -47,10 +47,6 @@ namespace UnityEngine.Monetization
             get { return true; }
         }
 
-        public static bool isInitialized { get; private set; }
-        public static string gameId { get; private set; }
-        public static bool testMode { get; private set; }
-
         /// <summary>Host: the result of the next ad shown (then back to Finished).</summary>
         public static ShowResult? NextResult;
 
@@ -59,9 +55,6 @@ namespace UnityEngine.Monetization
 
         public static void Initialize(string gameId, bool testMode)
         {
-            Monetization.gameId = gameId;
-            Monetization.testMode = testMode;
-            isInitialized = true;
         }
 
         public static PlacementContent GetPlacementContent(string placementId)
@@ -71,9 +64,6 @@ namespace UnityEngine.Monetization
 
         internal static void ResetStatics()
         {
-            isInitialized = false;
-            gameId = null;
-            testMode = false;
             NextResult = null;
             Shown.Clear();
         }

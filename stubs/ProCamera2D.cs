@@ -77,9 +77,8 @@ namespace Com.LuisPedroFonseca.ProCamera2D
     {
         static ProCamera2DShake instance;
 
-        /// <summary>Shakes so far, and the preset of the last one (-1: the default shake).</summary>
+        /// <summary>Shakes so far.</summary>
         public static int ShakeCount { get; private set; }
-        public static int LastPreset { get; private set; } = -1;
 
         /// <summary>The shake in the scene; one is added to the main camera (or a new object) if none.</summary>
         public static ProCamera2DShake Instance
@@ -105,14 +104,12 @@ namespace Com.LuisPedroFonseca.ProCamera2D
         public void Shake(int presetIndex)
         {
             ShakeCount++;
-            LastPreset = presetIndex;
         }
 
         internal static void ResetStatics()
         {
             instance = null;
             ShakeCount = 0;
-            LastPreset = -1;
         }
     }
 

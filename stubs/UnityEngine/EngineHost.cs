@@ -100,8 +100,6 @@ namespace UnityEngine
 
         public static void ClickMouse(int button = 0) { Input.Click(button); }
 
-        public static void RegisterResource(string path, Object asset) { Resources.assets[path] = asset; }
-
         /// <summary>Live objects of the scenes (not destroyed, not prefabs), active or not.</summary>
         public static IEnumerable<GameObject> SceneObjects
         {

@@ -159,15 +159,11 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Returns what the host registered under the path (EngineHost.RegisterResource), else null.</summary>
+    /// <summary>No assets here: every load returns null.</summary>
     public static class Resources
     {
-        internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
-
-        public static Object Load(string path) { return assets.TryGetValue(path, out var asset) ? asset : null; }
+        public static Object Load(string path) { return null; }
         public static T Load<T>(string path) where T : Object { return Load(path) as T; }
-
-        internal static void ResetStatics() { assets.Clear(); }
     }
 
     /// <summary>No remote service here: every value is the default given.</summary>
