@@ -73,13 +73,9 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
         public static void SetInt(string key, int value) { Values[key] = value; }
-        public static void SetFloat(string key, float value) { Values[key] = value; }
         public static void SetString(string key, string value) { Values[key] = value ?? ""; }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
         public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()
@@ -163,15 +159,11 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Returns what the host registered under the path (EngineHost.RegisterResource), else null.</summary>
+    /// <summary>No assets here: every load returns null.</summary>
     public static class Resources
     {
-        internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
-
-        public static Object Load(string path) { return assets.TryGetValue(path, out var asset) ? asset : null; }
+        public static Object Load(string path) { return null; }
         public static T Load<T>(string path) where T : Object { return Load(path) as T; }
-
-        internal static void ResetStatics() { assets.Clear(); }
     }
 
     /// <summary>No remote service here: every value is the default given.</summary>
