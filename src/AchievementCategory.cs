@@ -49,9 +49,12 @@ namespace SolveTec
             foreach (AchievementProgressPair pair in achievementPairs)
             {
                 GameObject obj = Instantiate(achievementRow, parent);
+                // The row loads its achievement on enable, so it is enabled again once it has its own.
+                obj.SetActive(false);
                 AchievementRow achievementScript = obj.GetComponent<AchievementRow>();
                 achievementScript.progress = pair.progress;
                 achievementScript.achievement = pair.achievement;
+                obj.SetActive(true);
                 totalScore += pair.achievement.scoreReward;
                 // A pair with no progress record counts toward the total but never toward the
                 // claimed score.
