@@ -50,6 +50,9 @@ namespace SolveTec
         public override void Awake()
         {
             base.Awake();
+            // A copy that Singleton destroys leaves the kept manager's map and pending progress.
+            if (Instance != this)
+                return;
 
             LoadAchievements();
 

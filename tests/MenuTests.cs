@@ -86,9 +86,14 @@ namespace SolveTec.Tests
         [Fact]
         public void Job24_Achievements()
         {
+            LocalRepository.Instance.Insert(new AchievementProgress { key = "SHARE", progress = 1, isCompleted = true });
             Home();
             var evolved = AchievementManager.achievementMap["EVOLVED"].achievement;
-            var row = EngineHost.SceneObjects.Select(g => g.GetComponent<AchievementRow>()).Single(r => r != null && r.achievement == evolved);
+            var rows = EngineHost.SceneObjects.Select(g => g.GetComponent<AchievementRow>()).Where(r => r != null).ToList();
+            var row = rows.Single(r => r.achievement == evolved);
+            // Each row shows its own achievement at once; a completed one can be claimed.
+            Assert.Equal(("Evolved", "0/5"), (row.achievementName.text, row.untilComplete.text));
+            Assert.True(rows.Single(r => r.achievement.key == "SHARE").claimButton.interactable);
             row.badgeCompletedColor = Color.yellow;
 
             evolved.UpdateAchievement(3);
@@ -113,6 +118,14 @@ namespace SolveTec.Tests
             Assert.Equal("10", Get<AchievementPointsAvailable>("AchievementPoints").achievementScoreText.text);
             Assert.Equal("10/40", Get<AchievementCategory>("ProgressAchievements").untilCompleteText.text);
             Assert.Equal("0/20", Get<AchievementCategory>("LevelsAchievements").untilCompleteText.text);
+
+            // Progress made in Home is saved when a level starts.
+            var richest = AchievementManager.achievementMap["RICHEST_FIN"].achievement;
+            richest.UpdateAchievement(100);
+            richest.UpdateAchievement(100);
+            EngineHost.LoadScene(Example.Scenes.Level1);
+            EngineHost.Frame();
+            Assert.Equal(200, Saved("RICHEST_FIN").progress);
         }
 
         [Fact]
