@@ -95,6 +95,8 @@ namespace Example
                 }
             }
             Say(Application.QuitRequested ? "quit" : "end of input");
+            // The engine saves PlayerPrefs when the application ends.
+            PlayerPrefs.Save();
             return 0;
         }
 

@@ -175,8 +175,10 @@ namespace SolveTec.Tests
             Assert.False(Settings.HasAbility("BLASTER"));
 
             orb.ObtainSkill();
+            Application.Quit();
 
             Assert.True(Settings.HasAbility("BLASTER"));
+            Assert.Contains("\"BLASTER\":\"i:1\"", System.IO.File.ReadAllText(System.IO.Path.Combine(EngineHost.DataPath, "PlayerPrefs.json")));
             Assert.Equal(("SkillNotification", "BLASTER", "Skill unlocked!", blaster.sprite),
                 UIManager.Notifications.Select(n => (n.prefabName, n.title, n.message, n.icon)).Single());
         }

@@ -99,7 +99,8 @@ namespace UnityEngine
 
         public static string persistentDataPath { get { return EngineHost.DataPath; } }
         public static void OpenURL(string url) { LastOpenedUrl = url; }
-        public static void Quit() { QuitRequested = true; }
+        /// <summary>As the engine does on quit, PlayerPrefs are saved.</summary>
+        public static void Quit() { QuitRequested = true; PlayerPrefs.Save(); }
 
         internal static void ResetStatics()
         {
