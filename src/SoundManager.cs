@@ -45,6 +45,9 @@ namespace SolveTec
 
         void OnMusicSettingChanged(int newValue)
         {
+            // Music switched back on is heard, though a fade may have left it silent meanwhile.
+            if (musicSource.mute && newValue == 1)
+                musicSource.volume = 1;
             musicSource.mute = newValue == 0;
         }
 

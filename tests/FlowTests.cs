@@ -143,6 +143,14 @@ namespace SolveTec.Tests
             Assert.Equal((1, 0), (settings.MusicSetting, settings.SFXSetting));
             Assert.False(SoundManager.Instance.musicSource.mute);
             Assert.True(SoundManager.Instance.sfxSource.mute);
+
+            // Music off in Home is heard again when switched on in the level, after the play fade.
+            settings.MusicSetting = 0;
+            Find<PlayOnClick>().OnPlayClicked();
+            EngineHost.Advance(1);
+            Assert.Equal(Level1, Scene());
+            settings.MusicSetting = 1;
+            Assert.Equal((false, 1f), (SoundManager.Instance.musicSource.mute, SoundManager.Instance.musicSource.volume));
         }
 
         [Fact]
