@@ -129,8 +129,9 @@ namespace Example
                 case "key":
                     if (w[1] != "escape")
                         throw new ArgumentException("only 'key escape' is known");
+                    // One press and one release: the key reads down for one frame, up for the next.
                     CF2Input.SetKeyDown(KeyCode.Escape);
-                    Frames(1);
+                    Frames(2);
                     break;
                 case "button":
                     CF2Input.PressAxis(w[1]);

@@ -354,7 +354,7 @@ namespace SolveTec.Tests
             File.WriteAllLines(commands, new[]
             {
                 "click", "wait 0.5", "call Play PlayOnClick.OnPlayClicked", "wait 1",
-                "stick 1 0", "wait 3", "release", "status",
+                "stick 1 0", "wait 3", "release", "key escape", "key escape", "status",
             });
             var output = new StringWriter();
             var console = Console.Out;
@@ -373,7 +373,7 @@ namespace SolveTec.Tests
             Assert.Contains("scene Intro loaded", text);
             Assert.Contains("scene Home loaded", text);
             Assert.Contains("scene Cave Entrance loaded", text);
-            Assert.Contains("state Active", text);
+            Assert.Contains("state Paused", text);
             Assert.Contains("scene: Cave Entrance, state Active, time scale 1", text);
             Assert.Contains("end of input", text);
             var at = Regex.Match(text, @"player: .* at \((-?[0-9.]+),");
