@@ -399,11 +399,11 @@ namespace UnityEngine
 
         private static void Send(PairState s, string message, Vector2? point)
         {
-            SendTo(s.a, s.ra, message, s.trigger ? (object)s.b : MakeCollision(s.b, s.rb, s.a, s.ra, point));
-            SendTo(s.b, s.rb, message, s.trigger ? (object)s.a : MakeCollision(s.a, s.ra, s.b, s.rb, point));
+            SendTo(s.a, s.ra, message, s.trigger ? (object)s.b : MakeCollision(s.b, s.rb, s.a, point));
+            SendTo(s.b, s.rb, message, s.trigger ? (object)s.a : MakeCollision(s.a, s.ra, s.b, point));
         }
 
-        private static Collision2D MakeCollision(Collider2D other, Rigidbody2D otherBody, Collider2D self, Rigidbody2D selfBody, Vector2? point)
+        private static Collision2D MakeCollision(Collider2D other, Rigidbody2D otherBody, Collider2D self, Vector2? point)
         {
             var c = new Collision2D { collider = other, otherCollider = self, rigidbody = otherBody };
             if (point.HasValue)

@@ -64,8 +64,7 @@ namespace UnityEngine
                         foreach (var pair in JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath)))
                         {
                             string v = pair.Value.Substring(2);
-                            values[pair.Key] = pair.Value[0] == 'i' ? int.Parse(v, CultureInfo.InvariantCulture)
-                                : pair.Value[0] == 'f' ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+                            values[pair.Key] = pair.Value[0] == 'i' ? int.Parse(v, CultureInfo.InvariantCulture) : (object)v;
                         }
                 }
                 return values;
@@ -82,7 +81,7 @@ namespace UnityEngine
         {
             var data = new Dictionary<string, string>();
             foreach (var pair in Values)
-                data[pair.Key] = (pair.Value is int ? "i:" : pair.Value is float ? "f:" : "s:")
+                data[pair.Key] = (pair.Value is int ? "i:" : "s:")
                     + Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
             Directory.CreateDirectory(EngineHost.DataPath);
             File.WriteAllText(FilePath, JsonSerializer.Serialize(data));
