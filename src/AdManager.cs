@@ -41,7 +41,11 @@ namespace SolveTec
             options.finishCallback = HandleShowResult;
 
             ShowAdPlacementContent ad = Monetization.GetPlacementContent(rewardedId) as ShowAdPlacementContent;
-            ad.Show(options);
+            // A placement that is not ready yet reaches the failed callback.
+            if (ad != null)
+                ad.Show(options);
+            else
+                HandleShowResult(ShowResult.Failed);
         }
 
         private void HandleShowResult(ShowResult result)

@@ -1,6 +1,6 @@
 // Stand-in for the Unity Ads monetization service (UnityEngine.Monetization): no ad is shown and nothing
-// is bought; a placement's Show calls back at once with Finished, or with the result the host set for
-// the next ad.
+// is bought; no placement is ready before Initialize; a placement's Show calls back at once with
+// Finished, or with the result the host set for the next ad.
 using System.Collections.Generic;
 
 namespace UnityEngine.Monetization
@@ -53,17 +53,21 @@ namespace UnityEngine.Monetization
         /// <summary>Every ad shown, in order, with its result.</summary>
         public static readonly List<(string placementId, ShowResult result)> Shown = new List<(string placementId, ShowResult result)>();
 
+        static bool initialized;
+
         public static void Initialize(string gameId, bool testMode)
         {
+            initialized = true;
         }
 
         public static PlacementContent GetPlacementContent(string placementId)
         {
-            return new ShowAdPlacementContent { placementId = placementId };
+            return initialized ? new ShowAdPlacementContent { placementId = placementId } : null;
         }
 
         internal static void ResetStatics()
         {
+            initialized = false;
             NextResult = null;
             Shown.Clear();
         }

@@ -115,6 +115,7 @@ namespace SolveTec.Tests
             Assert.Equal(Color.yellow, row.badge.color);
             Assert.Equal("7", Get<EvolvePointsAvailable>("EvolvePoints").availableEvolvesText.text);
             Assert.Equal("10/70", Get<AchievementHeader>("AchievementHeader").achievementScoreText.text);
+            Assert.Equal(10, AchievementManager.Instance.currentTotalScore);
             Assert.Equal("10", Get<AchievementPointsAvailable>("AchievementPoints").achievementScoreText.text);
             Assert.Equal("10/40", Get<AchievementCategory>("ProgressAchievements").untilCompleteText.text);
             Assert.Equal("0/20", Get<AchievementCategory>("LevelsAchievements").untilCompleteText.text);
@@ -191,6 +192,9 @@ namespace SolveTec.Tests
 
             var ads = Build<AdManager>("AdManager");
             Activate(ads, Build<AnalyticsDispatcher>("Analytics"));
+            // Before the service is initialised no placement is ready: the ad fails.
+            var results = new List<string>();
+            ads.ShowRewarded(() => results.Add("finished"), () => results.Add("skipped"), () => results.Add("failed"));
             EngineHost.Frame();
             AnalyticsDispatcher.LogEvent("LATE", new Dictionary<string, object> { { "n", 2 } }, 2);
 
@@ -198,13 +202,12 @@ namespace SolveTec.Tests
             var late = Assert.Single(FB.LoggedEvents);
             Assert.Equal(("LATE", 2f, 2), (late.name, late.valueToSum.Value, (int)late.parameters["n"]));
 
-            var results = new List<string>();
             foreach (var result in new[] { ShowResult.Finished, ShowResult.Skipped, ShowResult.Failed })
             {
                 Monetization.NextResult = result;
                 ads.ShowRewarded(() => results.Add("finished"), () => results.Add("skipped"), () => results.Add("failed"));
             }
-            Assert.Equal(new[] { "finished", "skipped", "failed" }, results);
+            Assert.Equal(new[] { "failed", "finished", "skipped", "failed" }, results);
             Assert.All(Monetization.Shown, s => Assert.Equal("rewardedVideo", s.placementId));
         }
 
