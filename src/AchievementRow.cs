@@ -127,6 +127,7 @@ namespace SolveTec
             AnalyticsDispatcher.LogEvent(analyticsEvent, parameters, 1f);
 
 			Singleton<GameSettings>.Instance.EvolvePoints += achievement.evolveReward;
+			Singleton<AchievementManager>.Instance.currentTotalScore += achievement.scoreReward;
 			this.progress.isClaimed = true;
 
 			LocalRepository.Instance.Update<AchievementProgress>(this.progress);

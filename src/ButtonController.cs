@@ -183,7 +183,7 @@ namespace SolveTec
 		 	ScreenCapture.CaptureScreenshot (filename);
 
 		 	string text 			= "I completed the level " + LevelManager.Instance.level.levelKey + " on Hungry FIN!";
-		 	text 					= "Download HungryFIN " + Singleton<GameSettings>.Instance.playStoreUrl;
+		 	text 					+= "\nDownload HungryFIN " + Singleton<GameSettings>.Instance.playStoreUrl;
 
 		 	StartCoroutine (delayedShare (screenShotPath, text));
 

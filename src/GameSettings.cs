@@ -410,12 +410,14 @@ namespace SolveTec
             ShareCount = PlayerPrefs.GetInt("SHARE_COUNT", 0);
             ShowRateDialogCount = PlayerPrefs.GetInt("SHOW_RATE_DIALOG", 0);
             HasRated = PlayerPrefs.GetInt("HAS_RATED", 0);
+            PrimaryAbility = PlayerPrefs.GetString("PRIMARY_ABILITY", string.Empty);
             SecondaryAbility = PlayerPrefs.GetString("SECONDARY_ABILITY", string.Empty);
             
             //Abilities
             Dash = PlayerPrefs.GetInt("DASH", 0); //access these abilties by player prefs later on
             Blaster = PlayerPrefs.GetInt("BLASTER", 0);
             Bubble = PlayerPrefs.GetInt("BUBBLE", 0);  
+            Spin = PlayerPrefs.GetInt("SPIN", 0);
         }
         #endregion
 

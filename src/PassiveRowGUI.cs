@@ -107,6 +107,7 @@ namespace SolveTec
                 unlockedPanel.SetActive(true);
                 lockedPanel.SetActive(false);
                 border.color = defaultBackgroundColor;
+                backgroundImage.color = defaultBackgroundColor;
 
                 // The owned count doubles as the index of the next level, so the text shows what
                 // the next purchase gives. From 3 owned, getAbility returns null and the last text

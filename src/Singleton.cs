@@ -53,6 +53,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
         }
         else
         {
+            _instance = this as T;
             DontDestroyOnLoad(_instance);
         }
     }

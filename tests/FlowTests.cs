@@ -107,6 +107,12 @@ namespace SolveTec.Tests
             Assert.False(Map(2).lockIcon.activeSelf);
             Assert.Same(Map(2), LevelsMap.CharacterLevel);
             Assert.Equal(Map(2).transform.position, LevelsMap.Instance.character.position);
+
+            // Home's managers are kept into a level, before anything asks for them.
+            var ads = Find<AdManager>();
+            EngineHost.LoadScene(Level1);
+            EngineHost.Frame();
+            Assert.Same(ads, Find<AdManager>());
         }
 
         [Fact]
@@ -129,6 +135,7 @@ namespace SolveTec.Tests
             settings.MusicSetting = 1;
             Assert.False(sound.musicSource.mute);
             settings.EvolvePoints = 9;
+            settings.PrimaryAbility = "DASH";
 
             // A restart: a new world on the same data folder.
             string data = EngineHost.DataPath;
@@ -140,6 +147,7 @@ namespace SolveTec.Tests
 
             settings = GameSettings.Instance;
             Assert.Equal(9, settings.EvolvePoints);
+            Assert.Equal("DASH", settings.PrimaryAbility);
             Assert.Equal((1, 0), (settings.MusicSetting, settings.SFXSetting));
             Assert.False(SoundManager.Instance.musicSource.mute);
             Assert.True(SoundManager.Instance.sfxSource.mute);
@@ -333,6 +341,7 @@ namespace SolveTec.Tests
             string shot = Path.Combine(EngineHost.DataPath, "screenshot.png");
             Assert.True(File.Exists(shot));
             Assert.Equal(shot, Path.GetFullPath(NativeShare.Shared.Single().file));
+            Assert.Contains(Level1, NativeShare.Shared.Single().text);
             Assert.True(Logged("SHARE"));
             Assert.True(AchievementManager.achievementMap["SHARE"].isCompleted);
             Assert.True(Logged("GAINED_ACHIEVEMENT"));
