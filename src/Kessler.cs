@@ -47,11 +47,16 @@ namespace SolveTec
         public CreatureSpawner secondPhaseCreatureSpawner;
         public CreatureSpawner thirdPhaseCreatureSpawner;
 
+        /// <summary>
+        /// maxLife, the denominator sent to onDamaged, is the life the boss starts with.
+        /// </summary>
+        void Awake()
+        {
+            maxLife = totalLife;
+        }
+
         public void StartEncounter()
         {
-            // maxLife is captured on every call, even when already started; it is the denominator
-            // sent to onDamaged.
-            maxLife = totalLife;
             if (!encounterStarted)
             {
                 encounterStarted = true;
@@ -89,16 +94,15 @@ namespace SolveTec
 
         public void TakeDamage(Attack attacker)
         {
-            // Damage applies even before the encounter starts, and maxLife is zero until
-            // StartEncounter runs.
+            // Damage applies even before the encounter starts; a defeated boss takes no more.
+            if (totalLife <= 0)
+                return;
             totalLife -= attacker.damage;
             if (onDamaged != null)
             {
                 Debug.Log("TAKING DMG");
                 onDamaged.Invoke(totalLife, maxLife);
             }
-            // Checked every hit with no defeated flag, so further hits at or below zero repeat the
-            // defeat sequence and the achievement update.
             if (totalLife <= 0)
             {
                 forceMan.Deactivate();

@@ -23,8 +23,8 @@ namespace SolveTec
         }
 
         /// <summary>
-        /// Shows the banner for duration seconds; a second quest inside that time leaves the first
-        /// Invoke pending, which hides the banner early.
+        /// Shows the banner for duration seconds; a second quest inside that time starts the
+        /// time again.
         /// </summary>
         public void QuestCompleteEffect(Quest qb) {
 
@@ -32,6 +32,7 @@ namespace SolveTec
           particleEffect.Play();
           questName.text = qb.questName;
 
+          CancelInvoke("DeActivate");
           Invoke("DeActivate", duration);
         }
 

@@ -98,6 +98,11 @@ namespace SolveTec.Tests
             Assert.NotEqual(Color.yellow, icons.images[2].color);
             EngineHost.Advance(0.5f);
             Assert.All(icons.images, image => Assert.Equal(Color.yellow, image.color));
+
+            // The level reloaded: the old banner no longer listens.
+            EngineHost.LoadScene(Example.Scenes.Level1);
+            EngineHost.Frame();
+            Assert.DoesNotContain(Handlers(typeof(Quest), "OnQuestCompleted"), h => h.Target == (object)banner);
         }
 
         [Fact]

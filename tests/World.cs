@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -21,6 +22,13 @@ namespace SolveTec.Tests
             ButtonController.mapIsLocked = false;
             if (PlayerStats.PassiveStatList.Count > 0)
                 PlayerStats.RemoveAllPassiveStat();
+        }
+
+        /// <summary>The handlers now on a static event of the game.</summary>
+        protected static Delegate[] Handlers(Type type, string eventName)
+        {
+            var handlers = (Delegate)type.GetField(eventName, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            return handlers == null ? new Delegate[0] : handlers.GetInvocationList();
         }
     }
 }

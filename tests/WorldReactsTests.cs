@@ -161,7 +161,9 @@ namespace SolveTec.Tests
 
             k.life.TakeDamage(Hit(player, 5));
             Assert.False(k.invisibleWall.activeSelf);
-            Assert.Contains("Defeated", k.animator.TriggerLog);
+            // Defeated once: a later hit changes nothing.
+            k.life.TakeDamage(Hit(player, 5));
+            Assert.Single(k.animator.TriggerLog, "Defeated");
             Assert.True(LevelManager.Instance.level.achievement.IsCompleted());
         }
 
@@ -292,6 +294,10 @@ namespace SolveTec.Tests
             }
             Assert.True(quest.openEffects.activeSelf);
             Assert.Equal(1, opened);
+            // A wall that is gone no longer listens.
+            Object.Destroy(quest.gameObject);
+            EngineHost.Frame();
+            Assert.DoesNotContain(Handlers(typeof(GameManager), "OnStateChanged"), h => h.Target == (object)quest);
         }
 
         // ---------------- builders ----------------

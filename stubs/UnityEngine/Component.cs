@@ -62,6 +62,8 @@ namespace UnityEngine
         public void StopAllCoroutines() { EngineHost.StopCoroutines(this, c => true); }
 
         public void Invoke(string methodName, float time) { EngineHost.Invokes.Add(new EngineHost.Invocation(this, methodName, Time.timeAsDouble + time)); }
+
+        public void CancelInvoke(string methodName) { EngineHost.Invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
     }
 
     public class YieldInstruction { }
