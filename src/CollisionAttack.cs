@@ -9,8 +9,7 @@ namespace SolveTec
     {
         void OnCollisionEnter2D(Collision2D collision)
         {
-            // Each contact point is handled separately, so one collision with several contacts can
-            // deal damage several times.
+            // The first contact point with a destructible deals the damage, once per collision.
             foreach(ContactPoint2D contact in collision.contacts)
             {
 
@@ -19,6 +18,7 @@ namespace SolveTec
                 {
                     // The hit effect is placed at the exact contact point.
                     DealDamage(destructible, contact.point);
+                    break;
                 }
 
             }

@@ -204,6 +204,7 @@ namespace SolveTec
             creatureSpawner.StartSpawning();
             animator.SetBool("IsOpen", true);
             bubbles.SetActive(true);
+            OnFirstPhase?.Invoke();
         }
         /// <summary>
         /// currentPhase is set after the shake but before GoInsideShell starts, so the routine's
@@ -215,6 +216,7 @@ namespace SolveTec
             currentPhase = Phase.Second;
             SoundManager.PlayRandomSfx(stoneWallSfx);
             StartCoroutine(GoInsideShell());
+            OnSecondPhase?.Invoke();
         }
         public void ThirdPhase()
         {
@@ -222,6 +224,7 @@ namespace SolveTec
             currentPhase = Phase.Third;
             SoundManager.PlayRandomSfx(stoneWallSfx);
             StartCoroutine(GoInsideShell());
+            OnThirdPhase?.Invoke();
         }
         public void OnDeath()
         {

@@ -32,13 +32,19 @@ namespace SolveTec
                 var destructible = collision.gameObject.GetComponent<Destructible>();
                 var rb = collision.gameObject.GetComponent<ActivateRigidbody>();
 
-                // Sticks until the host is destroyed or its rigidbody activates; listeners are
-                // added on every stick and never removed.
+                // Sticks until the host is destroyed or its rigidbody activates; sticking again to
+                // the same host replaces its listeners rather than adding more.
                 if (destructible != null)
+                {
+                    destructible.OnDestroyed.RemoveListener(Drop);
                     destructible.OnDestroyed.AddListener(Drop);
+                }
 
                 if (rb != null)
+                {
+                    rb.OnActivated.RemoveListener(Drop);
                     rb.OnActivated.AddListener(Drop);
+                }
 
                 body.velocity = new Vector3(0, 0, 0);
                 body.angularVelocity = 0;

@@ -13,6 +13,10 @@ namespace SolveTec
             // Uses the creature's position; the target argument is not read.
             GameObject effectInstance = GetPool().GetPooledObject();
 
+            // The pool can return null, and then the effect is skipped.
+            if (effectInstance == null)
+                return;
+
             effectInstance.transform.position = creature.cTransform.position;
 
             EffectCreatureDeath effectScript = effectInstance.GetComponent<EffectCreatureDeath>();

@@ -23,7 +23,7 @@ namespace SolveTec
             else
             {
                 // With no target it fades out after deActivationTime, which counts down and is
-                // never reset on reuse.
+                // set again from this effect's own value on each reuse.
                 deActivationTime -= Time.deltaTime;
 
                 if (deActivationTime < 0)
@@ -42,6 +42,7 @@ namespace SolveTec
 
                 effectInstance.displayDuration = duration;
                 effectInstance.linkedObject = linkedObject;
+                effectInstance.deActivationTime = deActivationTime;
 
                 // Passes on the pool so this instance uses the same pool rather than making its
                 // own.

@@ -9,6 +9,9 @@ namespace SolveTec
         public void StartEffect(string value, Transform parent)
         {
             var effect = GetPool(parent).GetPooledObject();
+            // The pool can return null, and then the effect is skipped.
+            if (effect == null)
+                return;
             effect.SetActive(true);
             effect.transform.position = parent.position;
             var text = effect.GetComponent<TextMeshProUGUI>();

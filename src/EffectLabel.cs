@@ -20,6 +20,9 @@ namespace SolveTec
         {
             //get pool object
             var effect = GetPool(null).GetPooledObject();
+            // The pool can return null, and then the effect is skipped.
+            if (effect == null)
+                return;
             //set position
             effect.transform.position = effectPosition;
             // Position is set before activation so the pooled object never shows a frame at its

@@ -10,6 +10,9 @@ namespace SolveTec
         public void StartEffect(Transform parent, float duration)
         {
             var effect = GetPool(parent).GetPooledObject();
+            // The pool can return null, and then the effect is skipped.
+            if (effect == null)
+                return;
             var effectObj = effect.GetComponent<EffectTrail>();
             effectObj.displayDuration = duration;
             // The trail is placed at the parent's origin.

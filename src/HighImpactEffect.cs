@@ -22,6 +22,11 @@ namespace SolveTec
 
         void OnCollisionEnter2D(Collision2D collision)
         {
+            // The body is fetched lazily on the first collision, before its speed is checked.
+            if (body == null)
+            {
+                body = GetComponent<Rigidbody2D>();
+            }
             if (body != null)
             {
                 // sqrMagnitude is compared directly, so requiredVelocity is a squared speed; the
@@ -30,12 +35,6 @@ namespace SolveTec
                 {
                     ImpactEffect(collision);
                 }
-            }
-            // The body is fetched lazily on the first collision, so that first collision never
-            // plays the effect.
-            if (body == null)
-            {
-                body = GetComponent<Rigidbody2D>();
             }
 
         }
@@ -49,8 +48,7 @@ namespace SolveTec
                 foreach (var contact in collision.contacts)
                 {
                     // True only when the collided object's layer bit is in collisionLayers. The
-                    // check repeats for every contact, so one collision can fire the effect once
-                    // per contact.
+                    // effect fires at the first contact, once per collision.
                     if (collisionLayers == (collisionLayers | (1 << collision.gameObject.layer)))
                     {
                         if (impactEffect != null)
@@ -63,6 +61,7 @@ namespace SolveTec
                         {
                             gameObject.SetActive(false);
                         }
+                        break;
                     }
                 }
             }

@@ -71,9 +71,8 @@ namespace SolveTec
             // 45.
             float rotZ = Mathf.Atan2(tangent.y, tangent.x) * Mathf.Rad2Deg;
 
-            // Lerp clamps t to 0..1, so idx 0 gives the top point and any idx of 1 or more gives
-            // the bottom point.
-            Vector3 spawnPos = Vector2.Lerp(top.lastPoint, bottom.lastPoint, idx);
+            // The event's position range picks a point between the top (0) and the bottom (1).
+            Vector3 spawnPos = Vector2.Lerp(top.lastPoint, bottom.lastPoint, activeLevel.spawnEvents[idx].positionRange.GetRandomValue());
             activeLevel.spawnEvents[idx].Spawn(spawnPos, Quaternion.Euler(0, 0, rotZ));
         }
     }

@@ -81,9 +81,7 @@ namespace SolveTec
         {
             SceneManager.sceneLoaded += OnSceneLoaded;
             GameManager.OnStateChanged += OnStateChanged;
-            // The quest event is subscribed only outside infinity levels, while OnDisable
-            // unsubscribes from the state event only outside them, so the two checks are not
-            // symmetric.
+            // The quest event is subscribed only outside infinity levels.
             if(!isInfinityLevel)
                 Quest.OnQuestCompleted += OnQuestCompleted;
         }
@@ -93,8 +91,7 @@ namespace SolveTec
             SceneManager.sceneLoaded -= OnSceneLoaded;
             Quest.OnQuestCompleted -= OnQuestCompleted;
             Goal.OnGoalCompleted -= OnGoalCompleted;
-            if (!isInfinityLevel)
-                GameManager.OnStateChanged -= OnStateChanged;
+            GameManager.OnStateChanged -= OnStateChanged;
         }        
 
         //Timer methods

@@ -7,6 +7,7 @@ namespace SolveTec
     /// <summary>
     /// Use this unity event to create events in the inspector
     /// </summary>
+    [System.Serializable]
     public class ModifierEvent : UnityEvent<Modifier> { }
 
     public class Modifier : MonoBehaviour

@@ -11,6 +11,12 @@ namespace SolveTec
         public float mass;
         float time;
         public float velocityUpdate = 5f;
+
+        void Start()
+        {
+            lastPosition = origin.position;
+        }
+
         /// <summary>
         /// Velocity here is the displacement over velocityUpdate seconds, not per second; it is
         /// used only as a direction.

@@ -7,7 +7,7 @@ namespace SolveTec
     /// <summary>
     /// Every half second, spawns one creature from the active level's spawn events at a random
     /// point within radius. It spawns only while the player is farther than playerRadius from this
-    /// spawner.
+    /// spawner and fewer than maxCreatures of its creatures are alive.
     /// </summary>
     public class ProgressiveSpawner : MonoBehaviour
     {
@@ -48,7 +48,9 @@ namespace SolveTec
 
                 // Distance is measured from the spawner's center, not from the random spawn point.
                 float dist = Vector2.Distance(Player.currentPlayer.cTransform.position, transform.position);
-                if (dist > playerRadius)
+                // Creatures that died (hidden or destroyed) no longer count.
+                creatures.RemoveAll(x => x == null || !x.activeInHierarchy);
+                if (dist > playerRadius && creatures.Count < maxCreatures)
                 {
                     Debug.Log("spawning...");
                     SpawnCreature();

@@ -33,6 +33,12 @@ namespace SolveTec
         }
         public override void BehaviorAction()
         {
+            // A chase that ends drops its turn boost.
+            if (boosted && (timeLeft <= 0 || ai.targetCreature == null))
+            {
+                boosted = false;
+                ai.rotateSpeed.ResetStat();
+            }
             if(timeLeft <= 0)
             {
                 ai.SetState(CreatureState.Idle);

@@ -100,9 +100,8 @@ namespace SolveTec
                     Debug.DrawLine(transform.position, contact.point, Color.yellow);
                     var v1_deg = StoneCollision.AngleInDeg(velocity);
                     var v2_deg = StoneCollision.AngleInDeg(collisionVector.normalized);
-                    // Raw angle difference, not wrapped: 179 and -179 differ by 358, so hits near
-                    // the negative x direction can be missed.
-                    if (Mathf.Abs(v1_deg - v2_deg) < damageAngle){
+                    // The difference is wrapped, so 179 and -179 differ by 2.
+                    if (Mathf.Abs(Mathf.DeltaAngle(v1_deg, v2_deg)) < damageAngle){
                         SoundManager.PlayRandomSfx(collisionSFX);
                         // Searches parents too, so hitting a child collider still damages the
                         // owning Destructible.
@@ -110,6 +109,8 @@ namespace SolveTec
                         if (destructible != null)
                         {
                             DealDamage(destructible, contact.point);
+                            // One collision damages once, however many contacts it has.
+                            break;
                         }
                     }
                     else

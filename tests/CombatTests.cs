@@ -45,6 +45,8 @@ namespace SolveTec.Tests
             var fish = Find("SmallFish1").GetComponent<CreatureLife>();
             int deaths = 0;
             fish.OnDestroyed.AddListener(d => deaths++);
+            // Every death effect in use, and none may be added: the fish dies all the same.
+            fish.creatureDeathEffect.GetPool().canGrow = false;
             // A lighter fish swims into the player's bite.
             Place("SmallFish1", 11, 0);
             EngineHost.Advance(0.1f);

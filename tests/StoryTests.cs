@@ -214,6 +214,7 @@ namespace SolveTec.Tests
                 first.colorTheme = theme;
                 first.backgroundMusic = AudioClip.Create("deep", 1, 1, 1, false);
                 first.spawnEvents = new List<SpawnEvent> { Spawn("Top"), Spawn("Bottom") };
+                first.spawnEvents[1].positionRange = new MinMaxRange { rangeStart = 1, rangeEnd = 1 };
                 manager = new GameObject("InfinityManager").AddComponent<InfinityManager>();
                 manager.top = Terrain("Top", 10);
                 manager.bottom = Terrain("Bottom", -10);
@@ -223,6 +224,7 @@ namespace SolveTec.Tests
                 spawner.transform.position = new Vector3(100, 0, 0);
                 spawner.radius = 3;
                 spawner.playerRadius = 20;
+                spawner.maxCreatures = 4;
             });
             _ = PlayerStats.PassiveStatList;
             PlayerStats.RemoveAllPassiveStat();
@@ -242,15 +244,15 @@ namespace SolveTec.Tests
             Assert.All(Enumerable.Range(4, 3), i => Assert.True(p[i].y - p[i - 1].y == -2 && p[i].x >= p[i - 1].x));
             Assert.All(Enumerable.Range(7, 3), i => Assert.True(p[i].x - p[i - 1].x == -2 && p[i].y >= p[i - 1].y));
 
-            // The terrains reach 40 ahead of the player, and creatures come at their ends and far
-            // from the player: the first event at the top, the second at the bottom.
+            // The terrains reach 40 ahead of the player, and creatures come at their ends (by each
+            // event's position range) and far from the player, at most maxCreatures by the spawner.
             var player = Player.currentPlayer;
             Assert.InRange(manager.top.lastPoint.x, 40, 42);
             Assert.Equal(manager.top.terrain.points.Count, manager.top.terrain.builtPoints.Count);
             EngineHost.Advance(3);
             List<GameObject> Spawned(bool bySpawner) => EngineHost.SceneObjects.Where(g => g.name.EndsWith("(Clone)")
                 && Vector3.Distance(g.transform.position, spawner.transform.position) <= 3 == bySpawner).ToList();
-            Assert.Equal((6, 6), (Spawned(true).Count, Spawned(false).Count));
+            Assert.Equal((4, 6), (Spawned(true).Count, Spawned(false).Count));
             Assert.All(Spawned(false), g => Assert.Equal(g.name == "Top(Clone)" ? manager.top.lastPoint : manager.bottom.lastPoint, g.transform.position));
 
             // The player swims on: the terrain is extended; near the spawner nothing comes there.
@@ -259,7 +261,7 @@ namespace SolveTec.Tests
             Assert.InRange(manager.top.lastPoint.x, 130, 132);
             Assert.Equal(manager.top.lastPoint.x - 2, manager.top.secondLastPoint.x);
             EngineHost.Advance(2);
-            Assert.Equal((6, 10), (Spawned(true).Count, Spawned(false).Count));
+            Assert.Equal((4, 10), (Spawned(true).Count, Spawned(false).Count));
         }
     }
 }

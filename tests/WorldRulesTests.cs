@@ -44,8 +44,9 @@ namespace SolveTec.Tests
             body.velocity = new Vector2(3, 0);
             EngineHost.Advance(1);
             Assert.Equal(2, turtle.Life);
-            stone.transform.position = V(12, -5);
-            body.velocity = new Vector2(12, 0);
+            // Leftwards, just across the seam where angles wrap (180 against -179).
+            stone.transform.position = V(22, -4.9f);
+            body.velocity = new Vector2(-12, 0);
             EngineHost.Advance(0.5f);
             Assert.True(!turtle.gameObject.activeSelf && player.GetScore() == 10);
             Assert.True(!urchin.body.isKinematic && !urchin.sticky);
