@@ -249,9 +249,9 @@ namespace SolveTec
                 Debug.Log("Quest3 not found");
         }
 
-        public void OnQuestCompleted(Quest qb)
+        public void OnQuestCompleted(Quest quest)
         {
-            if (qb.playEffect)
+            if (quest.playEffect)
             {          
             }
         }

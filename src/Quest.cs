@@ -9,10 +9,10 @@ namespace SolveTec
     /// </summary>
     public class Quest : MonoBehaviour
     {
-        public delegate void QuestComplete(Quest qb);
+        public delegate void QuestComplete(Quest quest);
         public static event QuestComplete OnQuestCompleted;
 
-        public delegate void QuestProgress(Quest qb);
+        public delegate void QuestProgress(Quest quest);
         public static event QuestProgress OnQuestProgressed;
 
         public string questName;

@@ -26,11 +26,11 @@ namespace SolveTec
         /// Shows the banner for duration seconds; a second quest inside that time starts the
         /// time again.
         /// </summary>
-        public void QuestCompleteEffect(Quest qb) {
+        public void QuestCompleteEffect(Quest quest) {
 
           container.SetActive(true);
           particleEffect.Play();
-          questName.text = qb.questName;
+          questName.text = quest.questName;
 
           CancelInvoke("DeActivate");
           Invoke("DeActivate", duration);
