@@ -81,13 +81,13 @@ namespace SolveTec
             {
                 foreach (Achievement achievement in achievements)
                 {
-                    AchievementProgressPair achievementProgress = new AchievementProgressPair();
-                    achievementProgress.achievement = achievement;
-                    achievementProgress.category = achievement.category;
-                    achievementProgress.order = achievement.order;
+                    AchievementProgressPair pair = new AchievementProgressPair();
+                    pair.achievement = achievement;
+                    pair.category = achievement.category;
+                    pair.order = achievement.order;
                     // A duplicate achievement key throws here, since Dictionary.Add rejects
                     // repeats.
-                    achievementMap.Add(achievement.key, achievementProgress);
+                    achievementMap.Add(achievement.key, pair);
                     totalAvailablePoints += achievement.scoreReward;
                 }
 

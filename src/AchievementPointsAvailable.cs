@@ -14,7 +14,7 @@ namespace SolveTec
 
         private void OnEnable()
         {
-            SetAvailableEvolves();
+            SetAvailablePoints();
             AchievementRow.OnClaimedReward += UpdateValue;
         }
 
@@ -23,7 +23,7 @@ namespace SolveTec
             AchievementRow.OnClaimedReward -= UpdateValue;
         }
 
-        void SetAvailableEvolves()
+        void SetAvailablePoints()
         {
             achievementScoreText.text = PlayerStats.GetAchievementPoints().ToString();
         }
@@ -32,7 +32,7 @@ namespace SolveTec
         {
             // Re-reads the stored value rather than adding the event's arguments, so the text
             // always matches PlayerStats.
-            SetAvailableEvolves();
+            SetAvailablePoints();
             IncreaseEffect();
         }
 

@@ -23,16 +23,16 @@ namespace SolveTec
 
             var mainModule = effectScript.clouds.main;
             var shapeModule = effectScript.clouds.shape;
-            var colorBelModule = effectScript.clouds.colorOverLifetime;
+            var colorModule = effectScript.clouds.colorOverLifetime;
 
             // More score gives more cloud particles: a creature worth 5 shows at most 5.
             mainModule.maxParticles = creature.scorePoints;
             shapeModule.radius = creature.effectSize;
-            colorBelModule.color = creature.baseGradient;
+            colorModule.color = creature.baseGradient;
 
-            var colorBelModule2 = effectScript.root.colorOverLifetime;
+            var rootColorModule = effectScript.root.colorOverLifetime;
 
-            colorBelModule2.color = creature.baseGradient;
+            rootColorModule.color = creature.baseGradient;
 
             // Module changes happen before activation so the effect plays with these settings.
             effectInstance.SetActive(true);

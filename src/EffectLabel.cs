@@ -29,10 +29,10 @@ namespace SolveTec
             // last place.
             effect.SetActive(true);
             //set text
-            var label = effect.GetComponent<EffectLabel>();
-            label.label.text = value;
-            label.label.color = GetColor(color);
-            label.spriteRenderer.sprite = sprite;
+            var effectLabel = effect.GetComponent<EffectLabel>();
+            effectLabel.label.text = value;
+            effectLabel.label.color = GetColor(color);
+            effectLabel.spriteRenderer.sprite = sprite;
 
             // With displayDuration 2, the scale-in and fade-in take 0.5 s, the pulse to 1.1x runs
             // 1 s from second 1, and the shrink and fade run 0.5 s from second 2.
@@ -40,11 +40,11 @@ namespace SolveTec
             //tween functions
             DOTween.Sequence()
                 .Insert(0, effect.transform.DOScale(size, displayInterval))
-                .Insert(0, label.label.DOFade(1, displayInterval))
+                .Insert(0, effectLabel.label.DOFade(1, displayInterval))
                 .Insert(0, effect.transform.DOMove(GetDirectionVector(effectPosition, direction, 10), displayDuration))
                 .Insert(1, effect.transform.DOScale(size * 1.1f, displayInterval * 2))
                 .Insert(2, effect.transform.DOScale(0, displayInterval))
-                .Insert(2, label.label.DOFade(0, displayInterval))
+                .Insert(2, effectLabel.label.DOFade(0, displayInterval))
                 .SetEase(Ease.OutFlash)
                 .Play();
         }

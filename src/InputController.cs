@@ -21,7 +21,7 @@ namespace SolveTec
         bool forwardReleased;
         bool switchReleased;
         public Player player;
-        float nextActionTime;
+        float timeSinceAction;
 
         void OnEnable()
         {
@@ -78,10 +78,10 @@ namespace SolveTec
         /// </summary>
         public bool Cooldown()
         {
-            nextActionTime += Time.deltaTime;
-            if (hasReleased || nextActionTime > cooldown)
+            timeSinceAction += Time.deltaTime;
+            if (hasReleased || timeSinceAction > cooldown)
             {
-                nextActionTime = 0;
+                timeSinceAction = 0;
                 return true;
             }
             return false;

@@ -244,29 +244,29 @@ namespace SolveTec
         public void UpdateInfoColumn()
         {
             int count = statList.Count();
-            string t = string.Empty;
+            string info = string.Empty;
             switch (statType)
             {
                 case "Life":
-                    t = string.Format("{0}: {1}", statType, 3 + count);
+                    info = string.Format("{0}: {1}", statType, 3 + count);
                     break;
                 case "Attack":
-                    t = string.Format("{0}: {1}", statType, 1 + (player.damageMultiplier * count));
+                    info = string.Format("{0}: {1}", statType, 1 + (player.damageMultiplier * count));
                     break;
                 case "Speed":
                     // P2 multiplies by 100. With 2 owned, speedMultiplier 0.5 and a base speed of
                     // 5, this shows 20.00%.
-                    t = string.Format("{0}: {1:P2}\nTime: +{2}", statType, ((float)(count * player.speedMultiplier) / player.movementSpeed.GetBaseValue()), count * player.timeMultiplier);
+                    info = string.Format("{0}: {1:P2}\nTime: +{2}", statType, ((float)(count * player.speedMultiplier) / player.movementSpeed.GetBaseValue()), count * player.timeMultiplier);
                     break;
                 case "Size":
-                    t = string.Format("{0}: {1}%", statType, player.sizeMultiplier * count);
+                    info = string.Format("{0}: {1}%", statType, player.sizeMultiplier * count);
                     break;
                 case "Ability":
-                    t = string.Format("{0}: {1}%", statType, count * 10);
+                    info = string.Format("{0}: {1}%", statType, count * 10);
                     break;  
             }
 
-            infoText.text = t;
+            infoText.text = info;
         }
 
         public PassiveStat GetLastPassiveStat()

@@ -319,9 +319,9 @@ namespace SolveTec
 			var mapXSize = Vector2.Distance(LevelManager.Instance.leftWall.transform.position,
 				LevelManager.Instance.rightWall.transform.position);
 			
-			var playerPosition = Vector2.Distance(cTransform.position, LevelManager.Instance.leftWall.transform.position);
+			var playerDistance = Vector2.Distance(cTransform.position, LevelManager.Instance.leftWall.transform.position);
 			
-			var playerProgress = playerPosition / mapXSize;
+			var playerProgress = playerDistance / mapXSize;
 			
 			// Buckets the left-to-right ratio, so 0.4 reports "< 50%"; a ratio of 1 or more falls
 			// through to the last string.

@@ -29,14 +29,14 @@ namespace SolveTec
         {
             // Integer Random.Range excludes the upper bound, so any index can be picked. The level
             // needs at least one spawn event.
-            int randomInt = Random.Range(0, Singleton<InfinityManager>.Instance.activeLevel.spawnEvents.Count);
+            int randomIndex = Random.Range(0, Singleton<InfinityManager>.Instance.activeLevel.spawnEvents.Count);
             Vector3 offset = Random.insideUnitCircle * radius;
             Vector2 pos = transform.position + offset;
 
-            Debug.Log("rnd: " + randomInt);
-            Debug.Log("activeLevel size: " + Singleton<InfinityManager>.Instance.activeLevel.spawnEvents[randomInt]);
+            Debug.Log("rnd: " + randomIndex);
+            Debug.Log("activeLevel size: " + Singleton<InfinityManager>.Instance.activeLevel.spawnEvents[randomIndex]);
 
-            creatures.Add(Singleton<InfinityManager>.Instance.activeLevel.spawnEvents[randomInt].Spawn(pos, 
+            creatures.Add(Singleton<InfinityManager>.Instance.activeLevel.spawnEvents[randomIndex].Spawn(pos, 
                 Quaternion.Euler(0, 0, Random.Range(0f, 360f))));
         }
 

@@ -34,9 +34,9 @@ namespace SolveTec
             var effect = GetPool(null).GetPooledObject();
             if (effect != null)
             {
-                var scaleEffect = effect.GetComponent<EffectEmoji>();
-                scaleEffect.linkedObject = linkedObject;
-                scaleEffect.pool = this.pool;
+                var emoji = effect.GetComponent<EffectEmoji>();
+                emoji.linkedObject = linkedObject;
+                emoji.pool = this.pool;
                 effect.SetActive(true);
             }
         }

@@ -12,19 +12,19 @@ namespace SolveTec
         /// </summary>
         public override void GetPower(Player player)
         {
-            Modifier m = player.gameObject.AddComponent(typeof(Modifier)) as Modifier;
-            m.value = value;
-            m.duration = duration;
+            Modifier modifier = player.gameObject.AddComponent(typeof(Modifier)) as Modifier;
+            modifier.value = value;
+            modifier.duration = duration;
 
             // The listener is registered before AddModifier, so the modifier can take itself off
             // when it is removed.
-            m.OnRemoveEvent = new ModifierEvent();
+            modifier.OnRemoveEvent = new ModifierEvent();
 
             trailEffect.StartEffect(player.cTransform, duration);
 
-            m.OnRemoveEvent.AddListener(player.movementSpeed.RemoveModifier);
+            modifier.OnRemoveEvent.AddListener(player.movementSpeed.RemoveModifier);
 
-            player.movementSpeed.AddModifier(m);
+            player.movementSpeed.AddModifier(modifier);
         }
     }
 

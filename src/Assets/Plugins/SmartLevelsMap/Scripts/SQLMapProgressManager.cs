@@ -24,13 +24,13 @@ namespace Assets.Plugins.SmartLevelsMap.Scripts {
         /// </summary>
         public void refreshCache() {
             IEnumerable<LevelProgress> allLevelsProgress = localRepository.GetAll<LevelProgress>();
-            foreach(LevelProgress n in allLevelsProgress) {
-                if (n.levelKey != null && !cachedLevelProgress.ContainsKey(n.levelKey)) {
-                    cachedLevelProgress.Add(n.levelKey, n);
-                } else if (n.levelKey != null && n.isCompleted && cachedLevelProgress.ContainsKey(n.levelKey)) { //updates with the "higher" values
+            foreach(LevelProgress progress in allLevelsProgress) {
+                if (progress.levelKey != null && !cachedLevelProgress.ContainsKey(progress.levelKey)) {
+                    cachedLevelProgress.Add(progress.levelKey, progress);
+                } else if (progress.levelKey != null && progress.isCompleted && cachedLevelProgress.ContainsKey(progress.levelKey)) { //updates with the "higher" values
                     // A later row for an already cached key replaces it only when that row is
                     // completed and has a higher bestScore, e.g. 80 over 50.
-                    cachedLevelProgress[n.levelKey] = cachedLevelProgress[n.levelKey].bestScore < n.bestScore ? n : cachedLevelProgress[n.levelKey];
+                    cachedLevelProgress[progress.levelKey] = cachedLevelProgress[progress.levelKey].bestScore < progress.bestScore ? progress : cachedLevelProgress[progress.levelKey];
                 }
             }
         }
