@@ -102,7 +102,7 @@ namespace SolveTec
 
 				// Progress can pass the target. For example, 7 of 5 gives 1.4, which is clamped to
 				// a full bar.
-				float val = (float) progress.progress / (float) achievement.untilComplete;
+				float val = (float) progress.progress / achievement.untilComplete;
 				
 				bar.fillAmount = val < 1 ? val : 1;
 			} else {

@@ -31,7 +31,7 @@ namespace SolveTec
             {
                 Vector3 point = lastPoint + new Vector3(vertSpacing, Random.Range(-heightVariance, heightVariance), 0f);
                 // Path points are local to the terrain.
-                terrain.AddPoint((Vector2)(point - transform.position));
+                terrain.AddPoint(point - transform.position);
                 secondLastPoint = lastPoint;
                 lastPoint = point;
                 added = true;

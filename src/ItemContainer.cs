@@ -30,7 +30,7 @@ namespace SolveTec
 
                 // Items always spawn at the source and tween out to dropPos over one second, so
                 // nothing jumps straight to its spot.
-                GameObject droppedItem = Instantiate(item, destroyedObject.cTransform.position, Quaternion.identity) as GameObject;
+                GameObject droppedItem = Instantiate(item, destroyedObject.cTransform.position, Quaternion.identity);
 
                 droppedItem.transform.DOMove(dropPos, 1);
                 SoundManager.PlayRandomSfx(dropClip);

@@ -34,7 +34,7 @@ namespace SolveTec
                     return null;
                 }
 
-                GameObject obj = (GameObject)Instantiate(pooledObject, poolParent);
+                GameObject obj = Instantiate(pooledObject, poolParent);
                 pooledObjects.Add(obj);
                 return obj;
             }
