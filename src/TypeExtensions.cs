@@ -13,9 +13,7 @@ namespace SolveTec
             var minutes = Mathf.Floor(floatTime / 60);
             var seconds = Mathf.Floor(floatTime % 60);
 
-            string str = string.Format("{0:00}:{1:00}", minutes, seconds);
-
-            return str;
+            return string.Format("{0:00}:{1:00}", minutes, seconds);
         }
 
         public static string FloatToFormattedTimeMS(this float floatTime)
@@ -27,9 +25,7 @@ namespace SolveTec
             milliSeconds = Mathf.Floor(milliSeconds % 1000 / 10);
 
 
-            string str = string.Format("{0:00}:{1:00}:{2:00}", minutes, seconds, milliSeconds);
-
-            return str;
+            return string.Format("{0:00}:{1:00}:{2:00}", minutes, seconds, milliSeconds);
         }
     }
 }
