@@ -355,7 +355,7 @@ namespace SolveTec.Tests
             Assert.True(Application.QuitRequested);
         }
 
-        /// <summary>Issue 7: the example run in-process on a few commands.</summary>
+        /// <summary>The example run in-process on a few commands.</summary>
         [Fact]
         public void Example_IntroHomeLevelSwimStatus()
         {
